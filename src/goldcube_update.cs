@@ -21,7 +21,7 @@ public class goldcube_update : MonoBehaviour {
 		// The label is rewritten only when the count changes.
 		if(currgoldcube != dorveno.wboglobal.GData.goldcube)
         {
-            Debug.Log("Gold cubes update at " + dorveno.wboglobal.GData.silvercoin);
+            Debug.Log("Gold cubes update at " + dorveno.wboglobal.GData.goldcube);
             this.GetComponent<Text>().text = dorveno.wboglobal.GData.goldcube.ToString();
             currgoldcube = dorveno.wboglobal.GData.goldcube;
         }

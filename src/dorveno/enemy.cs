@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using LevelObjects;
-using UnityEngine.SceneManagement;
 using StaticData;
 
 namespace dorveno
@@ -211,12 +210,13 @@ namespace dorveno
 			}
 			else if (behaviorType == 2)
 			{
-				// The search runs until a target is found. Every bonus that was the nearest so far
-				// at its turn is flagged notmyBonus, not only the final pick.
+				// The search runs until a target is found. Only the bonus it picks is flagged
+				// notmyBonus, so other tanks can still pick the rest.
 				if(!findbonus && game.Instance.currbonuses!=null)
 				{
 				
 					float mindist = 99999;
+					bonus mybonus = null;
 					
 					
 					Vector3 bonuspos = Vector3.zero;
@@ -232,7 +232,7 @@ namespace dorveno
 								mindist = N;
 								bonuspos = game.Instance.currbonuses[i].transform.position;
 								
-								game.Instance.currbonuses[i].notmyBonus = true;
+								mybonus = game.Instance.currbonuses[i];
 							}
 						}
 					}
@@ -241,7 +241,7 @@ namespace dorveno
 					// counts as none.
 					if( bonuspos != Vector3.zero)
 					{
-						
+						mybonus.notmyBonus = true;
 						agent.destination = bonuspos;
 						agent.stoppingDistance = 0.1f;
 						findbonus = true;

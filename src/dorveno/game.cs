@@ -6,10 +6,8 @@ using System.Reflection;
 using dorveno;
 using LevelObjects;
 using dorveno.wboglobal;
-using UnityEngine.SceneManagement;
 using dorveno.Interactors;
 using StaticData;
-using dorveno.MiniGames;
 
 namespace dorveno {
 public class game : MonoBehaviour {

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace LevelObjects
+{
+	public class BotSpawnPoint : MonoBehaviour {
+	}
+}

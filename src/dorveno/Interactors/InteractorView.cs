@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace dorveno.Interactors
+{
+	public class InteractorView : MonoBehaviour
+	{
+		public int InstanceId;
+	}
+}

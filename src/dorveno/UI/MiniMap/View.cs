@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace dorveno.UI.MiniMap
+{
+	public class View : MonoBehaviour {
+	}
+}
