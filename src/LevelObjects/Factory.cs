@@ -24,7 +24,6 @@ namespace LevelObjects
 				if (prefab.name == name)
 					return Instantiate(prefab, position, Quaternion.identity);
 			}
-			Debug.LogError("Factory has no prefab " + name);
 			return null;
 		}
 
