@@ -76,6 +76,9 @@ public class GameTests : IDisposable
 			Assert.Equal("tank0", e.tank.name);
 			Assert.NotSame(Factory.Instance.m_tanks[0], e.tank);
 		}
+		NavMeshAgent agent = g.currenemys[0].GetComponent<NavMeshAgent>();
+		game.CopyComponent(agent, new GameObject("copy"));
+		Assert.Equal(agent.destination, GameObject.Find("copy").GetComponent<NavMeshAgent>().destination);
 	}
 
 	void KillAll()
@@ -112,8 +115,9 @@ public class GameTests : IDisposable
 		BeginWave();
 		Scene.Run(Scene.FrameTime);
 		Assert.All(g.currenemys, e => Assert.Equal(game.playerPosition, e.GetComponent<NavMeshAgent>().destination));
-		for (int i = 0; i < 3000 && game.playerHPprogress == 1; i++)
-			Scene.Run(Scene.FrameTime);
+		// The first aim check turns the turret onto a player in reach, so the shot hits.
+		g.currenemys[0].transform.position = new Vector3(20, 0, 20);
+		Scene.Run(0.4f);
 		float hp = game.playerHPprogress;
 		Assert.True(hp < 1);
 		Assert.Contains(g.currenemys, e => e.tank.m_cannon.localPosition != new Vector3(0, 0.5f, 0));
@@ -184,7 +188,7 @@ public class GameTests : IDisposable
 	{
 		MovePlayer(7, 3);
 		Assert.Equal(new Vector3(7, 0, 3), game.playerPosition);
-		Assert.Equal((4f, 2f), (game.playerOnMapPosition.x, game.playerOnMapPosition.y));
+		Assert.Equal((3f, 1f), (game.playerOnMapPosition.x, game.playerOnMapPosition.y));
 		Assert.Equal(new Vector3(-13, 0, -3).normalized, game.playerMoveVector);
 		Scene.Run(Scene.FrameTime);
 		Assert.Equal(Vector3.zero, game.playerMoveVector);
@@ -245,6 +249,7 @@ public class GameTests : IDisposable
 		Assert.Equal(new Vector3(x * 2 + 1, 0, z * 2 + 1), p);
 		Assert.Equal(0, g.arrPathfind[x, z]);
 		Assert.True((p - new Vector3(20, 0, 20)).magnitude <= 25);
+		Assert.Equal(new Vector3(100, 0, 100), g.getRandomNearbyPoint(new Vector3(100, 0, 100)));
 		Assert.Equal("upgrade_cannon", game.getPriceByName("upgrade_cannon").itemname.Value);
 		Assert.Null(game.getPriceByName("nothing"));
 

@@ -21,8 +21,8 @@ namespace dorveno
 		float cannon_recoildist = 0;
 
 		private Vector3 eposition = Vector3.zero;
-		private float LastShootTime = Time.time;
-		private float LastAltShootTime = Time.time;
+		private float LastShootTime;
+		private float LastAltShootTime;
 
 		private AudioSource eaudio;
 
@@ -54,6 +54,7 @@ namespace dorveno
 
 		void Awake(){
 			Count++;
+			LastShootTime = LastAltShootTime = Time.time;
 			erb=GetComponent<Rigidbody>(); 
 			eaudio = GetComponent<AudioSource>();
         }
@@ -309,7 +310,7 @@ namespace dorveno
 						tmpvector = (game.playerPosition + game.playerMoveVector * mylaged  - transform.position);
 					}
 					//TOWER	
-					tank.m_cannon.rotation = Quaternion.Lerp(tank.m_cannon.rotation, Quaternion.LookRotation(tmpvector.normalized), Time.deltaTime*5);
+					tank.m_cannon.rotation = Quaternion.LookRotation(tmpvector.normalized);
 					
 					Ray p=new Ray();				
 					

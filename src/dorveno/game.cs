@@ -23,14 +23,15 @@ public class game : MonoBehaviour {
     
     /// <summary>
     /// Only public instance properties declared on the concrete type are copied, e.g. a
-    /// BoxCollider's own properties but none inherited from Collider. "rect" is skipped.
+    /// BoxCollider's own properties but none inherited from Collider. "rect" and read-only
+    /// properties are skipped.
     /// </summary>
     public static void CopyComponent(Component component, GameObject target){
         Type type = component.GetType();
         target.AddComponent(type);
         PropertyInfo[] pis = type.GetProperties (BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
         foreach (PropertyInfo pi in pis) {
-            if (pi.Name == "rect")
+            if (pi.Name == "rect" || !pi.CanWrite)
                 continue;
             pi.SetValue (target.GetComponent (type), pi.GetValue (component, null), null);
         }
@@ -295,9 +296,9 @@ public class game : MonoBehaviour {
     private void updatePosition(Vector3 currPos)
     {
         playerPosition = currPos;
-        // Cell index is ceil(pos / cellSize). With cellSize 2, x = 3 and x = 4 both give 2, and x
-        // = 0 gives 0.
-        tmpV2.Set(Mathf.CeilToInt(currPos.x / map.cellSize), Mathf.CeilToInt(currPos.z / map.cellSize));
+        // Cell index is floor(pos / cellSize), as in Map.GetCellPos. With cellSize 2, x = 2 and
+        // x = 3 both give 1.
+        tmpV2.Set(Mathf.FloorToInt(currPos.x / map.cellSize), Mathf.FloorToInt(currPos.z / map.cellSize));
         playerOnMapPosition = tmpV2;
     }
 
@@ -367,17 +368,18 @@ public class game : MonoBehaviour {
 
     public Vector3 getRandomNearbyPoint(Vector3 mypos)
     {
-        // The grid is rebuilt on every call, marking blocked and border cells -1. Unlike Awake, no
-        // NavMesh check is made.
+        // The grid is rebuilt on every call, marking blocked, off-NavMesh and border cells -1, as
+        // in Awake.
         arrPathfind = new int[map.width, map.height];
         int x;
         int z = 0;
+        NavMeshHit hit;
         for (; z < map.height; z ++)
         {
             x = 0;
             for(; x < map.width; x ++)
             {
-                if( map.isBlocked(x,z) )
+                if( map.isBlocked(x,z) || !NavMesh.SamplePosition(map.GetCellPos(x, z), out hit, 0.1f, NavMesh.AllAreas) )
                 {
                     arrPathfind[x,z] = -1;
                 }
@@ -393,9 +395,10 @@ public class game : MonoBehaviour {
             }
         }
         Vector3 current = Vector3.zero;
-        // Retries random cells until one is free and its center, x * cellSize + cellSize / 2 (7
-        // for x = 3, cellSize 2), lies within 25 units of mypos.
-        while(true)
+        // Tries random cells until one is free and its center, x * cellSize + cellSize / 2 (7
+        // for x = 3, cellSize 2), lies within 25 units of mypos. After width * height * 16 misses
+        // it returns mypos, so a spot with no free cell nearby doesn't hang the game.
+        for(int n = 0; n < map.width * map.height * 16; n++)
         {
             x = UnityEngine.Random.Range(0,map.width); z = UnityEngine.Random.Range(0,map.height);
             if( arrPathfind[x,z] >= 0 )
@@ -407,6 +410,7 @@ public class game : MonoBehaviour {
                 }
             }
         }
+        return mypos;
     }
     private void Awake()
     {

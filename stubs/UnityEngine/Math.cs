@@ -77,7 +77,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 	}
 
 	public static class Random
