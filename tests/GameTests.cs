@@ -72,7 +72,7 @@ public class GameTests : IDisposable
 			Assert.Equal(1250, e.RoleParams.GetVal(EParamType.ATTACK_COOLDOWN));
 			Assert.Equal(50, e.RoleParams.GetVal(EParamType.HP));
 			Assert.Equal(10, e.RoleParams.GetVal(EParamType.DAMAGE));
-			Assert.Equal((0, 0, 1, 10), (e.vehicleID, e.behaviorType, e.reward_ingoldecube, e.reward_insilvercoin));
+			Assert.Equal((0, 0, 1, 10), (e.vehicleID, e.behaviorType, e.reward_ingoldcube, e.reward_insilvercoin));
 			Assert.Equal("tank0", e.tank.name);
 			Assert.NotSame(Factory.Instance.m_tanks[0], e.tank);
 		}

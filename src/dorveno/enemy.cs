@@ -82,7 +82,7 @@ namespace dorveno
 			fillNext (x, y - 1, val + 1);
 		}
 
-		public int reward_ingoldecube{ get;set;}
+		public int reward_ingoldcube{ get;set;}
 		public int reward_insilvercoin{ get;set;}
 
 		void Start() {
@@ -132,11 +132,11 @@ namespace dorveno
 					// silver pay 6 and 20.
 					if(game.mplayer.tankeffect == Effects.DOUBLEMONEY)
 					{
-						game.Instance.AddReward(this.reward_ingoldecube * 2, this.reward_insilvercoin * 2);
+						game.Instance.AddReward(this.reward_ingoldcube * 2, this.reward_insilvercoin * 2);
 					}
 					else
 					{
-						game.Instance.AddReward(this.reward_ingoldecube, this.reward_insilvercoin);		
+						game.Instance.AddReward(this.reward_ingoldcube, this.reward_insilvercoin);		
 					}
 					Destroy(this.gameObject);
 

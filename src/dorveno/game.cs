@@ -152,7 +152,7 @@ public class game : MonoBehaviour {
 			
                     m = t.GetComponent<enemy>();
 
-                    m.reward_ingoldecube = g.Value.oneenemy_reward_ingoldcube.Value;
+                    m.reward_ingoldcube = g.Value.oneenemy_reward_ingoldcube.Value;
                     m.reward_insilvercoin = g.Value.oneenemy_reward_insilvercoin.Value;
 
                     // A wave speed percentage of 0..100 maps to 7..14 and is truncated, so 50
