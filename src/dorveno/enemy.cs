@@ -8,7 +8,7 @@ namespace dorveno
 {
 	public class enemy : tankobject {
 
-		private const float rotationAmount = 1.5f;
+		private const float viewFieldFactor = 1.5f;
 
 		public Transform explosionEffect;
 
@@ -102,7 +102,7 @@ namespace dorveno
 			agent.destination = game.Instance.getRandomNearbyPoint(transform.position);
 			// With the default viewField of 20 the agent stops at 20 / 1.5 ≈ 13.3. The aiming ray
 			// reaches 20 * 1.5 = 30, so the tank halts well inside its firing reach.
-			agent.stoppingDistance = viewField / (rotationAmount);
+			agent.stoppingDistance = viewField / (viewFieldFactor);
 		}
 
 		float rayCheckTime=0;
@@ -250,7 +250,7 @@ namespace dorveno
 					else
 					{
 						agent.SetDestination(game.playerPosition);		
-						agent.stoppingDistance = (viewField / (rotationAmount));
+						agent.stoppingDistance = (viewField / (viewFieldFactor));
 					}
 				}
 
@@ -264,7 +264,7 @@ namespace dorveno
 						if (!agent.hasPath || agent.velocity.sqrMagnitude == 0f)
 						{
 							agent.SetDestination(game.playerPosition);		
-							agent.stoppingDistance = (viewField / (rotationAmount));
+							agent.stoppingDistance = (viewField / (viewFieldFactor));
 							// Done
 						}
 					}
@@ -318,7 +318,7 @@ namespace dorveno
 					p.direction= tank.m_cannon.forward;
 					// A player hit anywhere along the ray counts, whatever else the ray hits
 					// first.
-					RaycastHit[] rs=Physics.RaycastAll(p,viewField*rotationAmount);
+					RaycastHit[] rs=Physics.RaycastAll(p,viewField*viewFieldFactor);
 					if(rs.Length>0)
 					{
 						bool C = false;
