@@ -87,7 +87,7 @@ namespace dorveno
 
 		void Start() {
 			prb=GetComponent<Rigidbody>();
-			tank = Instantiate(LevelObjects.Factory.Instance.m_tanks[vehicleID]) as TankView;
+			tank = Instantiate(LevelObjects.Factory.Instance.m_tanks[vehicleID]);
 			tank.transform.SetParent(this.transform);
 			tank.transform.position = Vector3.zero;
 			tank.transform.localPosition = Vector3.zero;
@@ -122,7 +122,6 @@ namespace dorveno
 				Param hp=RoleParams.GetParam(EParamType.HP);
 				
 				int HP=hp.m_iVal;
-				int MaxHP=hp.m_iReviveValue;
 				if(HP<=0)
 				{
 					eaudio.Stop();
@@ -168,7 +167,7 @@ namespace dorveno
 			if(m_iPhysFrameId != m_iCurrPhysFrameId)
 			{
 				m_vStartFrameRbPos = currpos;		
-				m_vSpeed = deltaPos / (Time.deltaTime * 1.0f);
+				m_vSpeed = deltaPos / Time.deltaTime;
 				m_iCurrPhysFrameId = m_iPhysFrameId;
 			}
 			
