@@ -226,10 +226,10 @@ namespace dorveno
 					{
 						if( game.Instance.currbonuses[i].haveBonus && !game.Instance.currbonuses[i].notmyBonus)
 						{
-							float N=(game.Instance.currbonuses[i].transform.position - transform.position).magnitude;
-							if(N < mindist)
+							float dist=(game.Instance.currbonuses[i].transform.position - transform.position).magnitude;
+							if(dist < mindist)
 							{
-								mindist = N;
+								mindist = dist;
 								bonuspos = game.Instance.currbonuses[i].transform.position;
 								
 								mybonus = game.Instance.currbonuses[i];
@@ -301,37 +301,37 @@ namespace dorveno
 					else if( behaviorType == 1)
 					{
 						float lagdivider = 5;
-						// This is a lead shot. At distance 10 with viewField 20, myangle = 50 and
+						// This is a lead shot. At distance 10 with viewField 20, distpercent = 50 and
 						// mylaged = 50 * 5 / 100 = 2.5, so the tank aims at the player position
 						// plus 2.5 times its move vector.
-						float myangle = ((tmpvector.magnitude * 100) / viewField);
-						float mylaged = (myangle * lagdivider)/100;
+						float distpercent = ((tmpvector.magnitude * 100) / viewField);
+						float mylaged = (distpercent * lagdivider)/100;
 						tmpvector = (game.playerPosition + game.playerMoveVector * mylaged  - transform.position);
 					}
 					//TOWER	
 					tank.m_cannon.rotation = Quaternion.LookRotation(tmpvector.normalized);
 					
-					Ray p=new Ray();				
+					Ray ray=new Ray();				
 					
-					p.origin = tank.m_bulletSpawn.position;	
-					p.direction= tank.m_cannon.forward;
+					ray.origin = tank.m_bulletSpawn.position;	
+					ray.direction= tank.m_cannon.forward;
 					// A player hit anywhere along the ray counts, whatever else the ray hits
 					// first.
-					RaycastHit[] rs=Physics.RaycastAll(p,viewField*viewFieldFactor);
-					if(rs.Length>0)
+					RaycastHit[] hits=Physics.RaycastAll(ray,viewField*viewFieldFactor);
+					if(hits.Length>0)
 					{
-						bool C = false;
-						foreach(RaycastHit r in rs)
+						bool playerHit = false;
+						foreach(RaycastHit hit in hits)
 						{
-							tankobject TO =  r.transform.GetComponent<tankobject>();
-							if( TO != null )
-							if(TO.objTag == EobjTag.PLAYER)
+							tankobject hitTank =  hit.transform.GetComponent<tankobject>();
+							if( hitTank != null )
+							if(hitTank.objTag == EobjTag.PLAYER)
 							{
-								C = true;
+								playerHit = true;
 								break;
 							}
 						}
-						if(C)
+						if(playerHit)
 						{
 							{
 								if( TryAttack(tank.m_bulletSpawn.position, tank.m_cannon.forward) )
