@@ -130,16 +130,16 @@ public class game : MonoBehaviour {
         
 
         Transform t;
-        enemy m;
+        enemy newenemy;
         int i = 0;
         
-        foreach(KeyValuePair<long, waves> g in StaticDb.Instance.waves)
+        foreach(KeyValuePair<long, waves> wave in StaticDb.Instance.waves)
         {
-            if( g.Value.dungeonid.Value == dungeonID && g.Value.number.Value == currentWave)
+            if( wave.Value.dungeonid.Value == dungeonID && wave.Value.number.Value == currentWave)
             {
                 i=0;
             
-                for(; i< g.Value.count.Value; i++)
+                for(; i< wave.Value.count.Value; i++)
                 {
                     BotSpawnPoint[] Spawns = FindObjectsOfType<BotSpawnPoint>();
                     // Spawn points are looked up for every tank. An empty scene only logs an error
@@ -150,36 +150,36 @@ public class game : MonoBehaviour {
 
                     t = Factory.Instance.InstanceObject("enemy", b.transform.position);
 			
-                    m = t.GetComponent<enemy>();
+                    newenemy = t.GetComponent<enemy>();
 
-                    m.reward_ingoldcube = g.Value.oneenemy_reward_ingoldcube.Value;
-                    m.reward_insilvercoin = g.Value.oneenemy_reward_insilvercoin.Value;
+                    newenemy.reward_ingoldcube = wave.Value.oneenemy_reward_ingoldcube.Value;
+                    newenemy.reward_insilvercoin = wave.Value.oneenemy_reward_insilvercoin.Value;
 
                     // A wave speed percentage of 0..100 maps to 7..14 and is truncated, so 50
                     // gives 10.5, which becomes 10.
-                    int speed = (int)Lerp(7, 14, g.Value.speed.Value/100f);
+                    int speed = (int)Lerp(7, 14, wave.Value.speed.Value/100f);
                     // The percentage is inverted before mapping: 100 gives a 500 cooldown, 0 gives
                     // 1500, and 25 gives 0.75, which becomes 1250.
-                    float attackspeed = 1f-(g.Value.attackspeed.Value/100f);
+                    float attackspeed = 1f-(wave.Value.attackspeed.Value/100f);
                     int attack_cd = (int)Lerp(500, 1500, attackspeed);
-                    int hp = g.Value.hardness.Value;
-                    int attack = g.Value.damage.Value;
+                    int hp = wave.Value.hardness.Value;
+                    int attack = wave.Value.damage.Value;
                     
-                    m.tankspeed = speed;
+                    newenemy.tankspeed = speed;
 
-                    m.RoleParams.AddRoleParam(EParamType.HP, "hp", hp, hp, hp);
-                    m.RoleParams.AddRoleParam(EParamType.MOVE_SPEED, "move_speed", speed, 100, speed);
-                    m.RoleParams.AddRoleParam(EParamType.DAMAGE_MULT, "damage_mult", 100, 1000, 100);
-                    m.RoleParams.AddRoleParam(EParamType.DAMAGE, "damage", attack, 4000, attack);
-                    m.RoleParams.AddRoleParam(EParamType.ATTACK_COOLDOWN, "attack_cd", attack_cd, 10000, attack_cd);
+                    newenemy.RoleParams.AddRoleParam(EParamType.HP, "hp", hp, hp, hp);
+                    newenemy.RoleParams.AddRoleParam(EParamType.MOVE_SPEED, "move_speed", speed, 100, speed);
+                    newenemy.RoleParams.AddRoleParam(EParamType.DAMAGE_MULT, "damage_mult", 100, 1000, 100);
+                    newenemy.RoleParams.AddRoleParam(EParamType.DAMAGE, "damage", attack, 4000, attack);
+                    newenemy.RoleParams.AddRoleParam(EParamType.ATTACK_COOLDOWN, "attack_cd", attack_cd, 10000, attack_cd);
 
-                    m.vehicleID = g.Value.vehicleid.Value;
-                    m.behaviorType = g.Value.behavior.Value;
+                    newenemy.vehicleID = wave.Value.vehicleid.Value;
+                    newenemy.behaviorType = wave.Value.behavior.Value;
 
 
 
-                    m.AddEffect(tankobject.Effects.NULL, 0f);
-                    currenemys.Add(m);
+                    newenemy.AddEffect(tankobject.Effects.NULL, 0f);
+                    currenemys.Add(newenemy);
                 }
             }
         }
@@ -197,11 +197,11 @@ public class game : MonoBehaviour {
     {
         List<int> waveN = new List<int>();
         int sumOfWaveN = 0;
-        foreach(KeyValuePair<long, waves> g in StaticDb.Instance.waves)
+        foreach(KeyValuePair<long, waves> wave in StaticDb.Instance.waves)
         {
-            if( g.Value.dungeonid.Value == dungeon && !waveN.Contains(g.Value.number.Value))
+            if( wave.Value.dungeonid.Value == dungeon && !waveN.Contains(wave.Value.number.Value))
             {
-                waveN.Add(g.Value.number.Value);
+                waveN.Add(wave.Value.number.Value);
                 sumOfWaveN++;
             }
         }
